@@ -52,12 +52,12 @@ public class endGame : MonoBehaviour {
 			// Integer division happens before the value reaches the float. Example: score 3000
 			// gives 3000*100/4000 = 75, while 3999 at 4000 required gives 99, never 99.975.
 			gotXP = score*100/currentLevel;
-			// Reaching 100% raises the level by one and saves xp as exactly 100. Surplus XP is
+			// Reaching 100% raises the level by one and starts it at 0 XP. Surplus XP is
 			// dropped and never carried into the next level.
 			if(gotXP+xp>=100f)
 			{
 				PlayerPrefs.SetInt("level",level+1);
-				PlayerPrefs.SetFloat("xp",100);
+				PlayerPrefs.SetFloat("xp",0);
 			}
 			else
 			{
@@ -73,16 +73,16 @@ public class endGame : MonoBehaviour {
 			if(gotXP+xp>=100f)
 			{
 				PlayerPrefs.SetInt("level",level+1);
-				PlayerPrefs.SetFloat("xp",100);
+				PlayerPrefs.SetFloat("xp",0);
 			}
 			else
 			{
 				PlayerPrefs.SetFloat("xp",gotXP+xp);
 			}
 		}
-		// Re-read so the screen shows the value just saved, which is capped at 100 on a level-up.
-		// The level field is not re-read, so it still shows the level from before this race.
+		// Re-read so the screen shows the level and XP just saved.
 		xp = PlayerPrefs.GetFloat("xp");
+		level = PlayerPrefs.GetInt("level");
 		if (PlayerPrefs.GetString("GO")=="AM") {
 			AMInterstitial.ShowInterstitial();
 		}
@@ -111,10 +111,9 @@ public class endGame : MonoBehaviour {
 			}
 		}
 		if (score2 < score) {
-			// Adds 1% of the target each frame, so it reaches the target in about 100 frames.
-			// Below 100 the step is 0 and the count stays at 0, because the else branch only runs
-			// once the value is already at or above the target.
-			score2+=score/100*1;
+			// Adds 1% of the target plus one each frame, so it reaches the target within 100
+			// frames. It may pass the target for one frame before the else branch clamps it.
+			score2+=score/100+1;
 		}
 		else
 		{
@@ -122,14 +121,14 @@ public class endGame : MonoBehaviour {
 		}
 
 		if (coins2 < coins) {
-			coins2+=coins/100*1;
+			coins2+=coins/100+1;
 		}
 		else
 		{
 			coins2 = coins;
 		}
 		if (highScore2 < highScore) {
-			highScore2+=highScore/100*1;
+			highScore2+=highScore/100+1;
 		}
 		else
 		{

@@ -51,6 +51,8 @@ public class gameManager : MonoBehaviour {
 		}
 		timerM = 0;
 		timerS = 0;
+		go = true;
+		pause = false;
 		coins = PlayerPrefs.GetInt("coins");
 		highScore = PlayerPrefs.GetInt("highScore");
 		// Resets the time scale in case the previous scene was left while paused at 0.
@@ -60,8 +62,7 @@ public class gameManager : MonoBehaviour {
 		shieldObj = GameObject.Find("shield");
 		lapNum = 1;
 		carStatus= PlayerPrefs.GetString("playerSelect");
-		// Each vehicle hides its own shield and rocket slot and sets its top speed. PlayerCar4 has
-		// no rocket entry, so rocketNum stays at its earlier value.
+		// Each vehicle hides its own shield and rocket slot and sets its top speed.
 		if (carStatus == "PlayerCar1") {
 			car1.SetActiveRecursively(true);
 			shields[0].SetActiveRecursively(false);
@@ -92,7 +93,9 @@ public class gameManager : MonoBehaviour {
 		{
 			car4.SetActiveRecursively(true);
 			shields[3].SetActiveRecursively(false);
+			rockets[3].SetActiveRecursively(false);
 			shieldNum = 3;
+			rocketNum =3;
 			maxVelocity = 40;
 		}
 		else if(carStatus == "PlayerCar5")

@@ -318,6 +318,12 @@ public class mainMenu : MonoBehaviour
 			// This covers the whole menu while "isEarning" is "true".
 			GUI.Box(new Rect(0,0,sw,sh),server);
 		}
+
+		// After the first Back press the exit window offers rate, exit and more.
+		if(exitGame == true)
+		{
+			windowRect = GUI.Window(0, windowRect, dataWindow, "");
+		}
 	}
 
 	void dataWindow(int windowID)
