@@ -274,6 +274,7 @@ namespace UnityEngine
 		internal static List<(Object obj, float at)> doomed = new List<(Object, float)>();
 
 		public static void Log(object line) { System.Console.WriteLine(line); }
+		static void Error(System.Exception e, MonoBehaviour b) { Log(e.GetType().Name + ": " + e.Message + " (" + b.GetType().Name + ")"); }
 		internal static MethodInfo Method(MonoBehaviour b, string name) { return b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); }
 		static List<MonoBehaviour> Behaviours() { return objects.Where(o => o.active).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList(); }
 
@@ -284,7 +285,7 @@ namespace UnityEngine
 			MethodInfo m = Method(b, message);
 			if (m == null || !b.gameObject.active || b.gameObject.destroyed) return;
 			try { m.Invoke(b, args.Length == 0 ? null : args); }
-			catch (TargetInvocationException e) { Log(e.InnerException); }
+			catch (TargetInvocationException e) { Error(e.InnerException, b); }
 		}
 
 		public static void Send(GameObject o, string message, params object[] args)
@@ -306,7 +307,7 @@ namespace UnityEngine
 			}
 			catch (System.Exception e)
 			{
-				Log(e);
+				Error(e, r.owner);
 				return false;
 			}
 			WaitForSeconds wait = r.steps.Current as WaitForSeconds;
