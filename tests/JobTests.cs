@@ -209,16 +209,18 @@ public class JobTests
 	[Fact]
 	public void ResultsCountUpAndLevelUpOnce()
 	{
-		string output = Run(Menu + "pref int score 5000;pref int coins 57;pref int timerM 1;pref int timerS 5;load endGame;frames 1;screen;frames 100;screen;prefs");
+		string output = Run(Menu + "pref int score 5000;pref int coins 57;pref int timerM 1;pref int timerS 5;load endGame;frames 1;screen;frames 100;screen;prefs;"
+			+ "pref int score 60;pref int bonus 30;load endGame;frames 100;screen;prefs");
+		string later = After(output, "scene endGame");
+		output = output.Substring(0, output.LastIndexOf("scene endGame"));
 		Assert.Contains("scene endGame\nChartboost: interstitial shown", output);
 		Assert.Contains("\"1\" detailsStyle", output);
 		Assert.Contains("\"Level: 2\"", output);
 		output = After(output, "\"Level: 2\"");
 		foreach (string line in new[] { "\"XP: 0%\"", "\"5000\" detailsStyle", "\"57\" detailsStyle", "\"1 : 5\" detailsStyle", "level=2", "xp=0" })
 			Assert.Contains(line, output);
-		output = Run(Menu + "pref int level 2;pref int score 600;load endGame;frames 1;screen");
-		Assert.Contains("\"Level: 2\"", output);
-		Assert.Contains("\"XP: 10%\"", output);
+		foreach (string line in new[] { "\"Level: 2\"", "\"XP: 1%\"", "\"90\" detailsStyle", "level=2" })
+			Assert.Contains(line, later);
 	}
 
 	[Fact]
