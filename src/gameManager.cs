@@ -25,7 +25,6 @@ public class gameManager : MonoBehaviour {
 	public static string carStatus;
 	private GameObject CarObject;
 	GameObject shieldObj;
-	GameObject issionObj;
 	GameObject missionObj;
 	float shieldTime;
 	bool isPolice;
@@ -57,8 +56,8 @@ public class gameManager : MonoBehaviour {
 		highScore = PlayerPrefs.GetInt("highScore");
 		// Resets the time scale in case the previous scene was left while paused at 0.
 		Time.timeScale = 1;
-		// -1 keeps the screen from sleeping during a race.
-		Screen.sleepTimeout = -1;
+		// Keeps the screen from sleeping during a race.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		shieldObj = GameObject.Find("shield");
 		lapNum = 1;
 		carStatus= PlayerPrefs.GetString("playerSelect");
