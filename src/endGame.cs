@@ -17,7 +17,7 @@ public class endGame : MonoBehaviour {
 	bool showPop;
 	float xp;
 	float gotXP;
-	int level,currentLevel,nextLevel=2000;
+	int level,scoreForLevel,scorePerLevel=2000;
 	string comeFrom;
 	int score,coins,highScore,bonus;
 	int timerM,timerS;
@@ -48,10 +48,10 @@ public class endGame : MonoBehaviour {
 		level = PlayerPrefs.GetInt("level");
 		xp = PlayerPrefs.GetFloat("xp");
 		if (level == 1) {
-			currentLevel = 4000;
+			scoreForLevel = 4000;
 			// Integer division happens before the value reaches the float. Example: score 3000
 			// gives 3000*100/4000 = 75, while 3999 at 4000 required gives 99, never 99.975.
-			gotXP = score*100/currentLevel;
+			gotXP = score*100/scoreForLevel;
 			// Reaching 100% raises the level by one and starts it at 0 XP. Surplus XP is
 			// dropped and never carried into the next level.
 			if(gotXP+xp>=100f)
@@ -68,8 +68,8 @@ public class endGame : MonoBehaviour {
 		{
 			// Level 2 needs 2*2000+2000 = 6000 and level 5 needs 12000, so each level costs 2000
 			// more.
-			currentLevel = level*nextLevel+2000;
-			gotXP = score*100/currentLevel;
+			scoreForLevel = level*scorePerLevel+2000;
+			gotXP = score*100/scoreForLevel;
 			if(gotXP+xp>=100f)
 			{
 				PlayerPrefs.SetInt("level",level+1);
