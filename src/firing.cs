@@ -33,7 +33,7 @@ public class firing : MonoBehaviour {
 					Destroy(bulletInstance,destroyTime);
 				}
 				else{
-					timeToFire+=1*Time.deltaTime;
+					timeToFire+=Time.deltaTime;
 				}
 			}
 			else{

@@ -98,7 +98,7 @@ public class missile_fire : MonoBehaviour
 			}
 			else
 			{
-				timeToFire += 1*Time.deltaTime;
+				timeToFire += Time.deltaTime;
 			}
 		}
 		
@@ -155,11 +155,8 @@ public class missile_fire : MonoBehaviour
 			// Tap points are polled every frame while Time.time mod 6 is 4 or more, for example
 			// from t=4 to 6 s. Earning mode ends once Time.time mod 15 reaches 13, for example at
 			// t=13 s.
-			float dt = Time.time * 1f;
-			float mod1	=  dt;
-			float mod2 = mod1;
-			mod1 %= 6;
-			mod2 %= 15;
+			float mod1 = Time.time % 6;
+			float mod2 = Time.time % 15;
 			
 			if( mod1 >= 4)
 			{
