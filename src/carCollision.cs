@@ -6,20 +6,20 @@ using UnityEngine;
 /// </summary>
 public class carCollision : MonoBehaviour {
 	public static int mode;
-	public static float carDameg;
+	public static float carDamage;
 	public float damage = 20;
 
 	void Start ()
 	{
 		mode = PlayerPrefs.GetInt("mode");
-		carDameg = 0;
+		carDamage = 0;
 	}
 	void OnCollisionEnter(Collision obj)
 	{
 		if (mode != 1) {
-			carDameg += damage;
-			if (carDameg >= 140) {
-				carDameg = 140;
+			carDamage += damage;
+			if (carDamage >= 140) {
+				carDamage = 140;
 				PlayerPrefs.SetInt("score",gameManager.score);
 				PlayerPrefs.SetInt("coins",gameManager.coins);
 				PlayerPrefs.SetInt("timerM",gameManager.timerM);

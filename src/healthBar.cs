@@ -18,7 +18,7 @@ public class healthBar : MonoBehaviour {
 		GUI.Box(new Rect(0,0,size.x,size.y),progressBarEmpty);
 		
 		GUI.skin = skin;
-		// The clip group is carDameg pixels wide over a 140-pixel bar, so damage 70 shows half of
+		// The clip group is carDamage pixels wide over a 140-pixel bar, so damage 70 shows half of
 		// it.
 		GUI.BeginGroup(new Rect(0,0,barDisplay,size.y));
 		GUI.Box(new Rect(0,0,size.x,size.y),progressBarFull);
@@ -29,7 +29,7 @@ public class healthBar : MonoBehaviour {
 	}
 	void Update()
 	{
-		barDisplay = carCollision.carDameg;
+		barDisplay = carCollision.carDamage;
 		// Turns the 0–140 pixel width into a percentage: 70 gives 50.
 		bar1 = 100f*barDisplay/140f;
 	}
