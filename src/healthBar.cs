@@ -31,6 +31,6 @@ public class healthBar : MonoBehaviour {
 	{
 		barDisplay = carCollision.carDamage;
 		// Turns the 0–140 pixel width into a percentage: 70 gives 50.
-		bar1 = 100f*barDisplay/140f;
+		bar1 = 100f*barDisplay/size.x;
 	}
 }
